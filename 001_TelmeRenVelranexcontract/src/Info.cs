@@ -1480,4 +1480,121 @@ namespace TelmeRen.Velranex.contract
             }
         }
     }
+
+    [DataContractAttribute(Namespace = "http://schemas.TelmeRen.example/TelmeRen/Velranex/Info/v1.1")]
+    public class GetJackpotPayoutResponse
+    {
+        private bool success;
+        private long outMovement;
+        private long jackpotTotal;
+        private long progressiveTotal;
+        private long mysteryTotal;
+        private long celebrationTotal;
+
+        [DataMemberAttribute(IsRequired = true, Order = 0)]
+        public bool Success
+        {
+            get
+            {
+                return success;
+            }
+            set
+            {
+                success = value;
+            }
+        }
+
+        [DataMemberAttribute(IsRequired = true, Order = 1)]
+        public long OutMovement
+        {
+            get
+            {
+                return outMovement;
+            }
+            set
+            {
+                outMovement = value;
+            }
+        }
+
+        [DataMemberAttribute(IsRequired = true, Order = 2)]
+        public long JackpotTotal
+        {
+            get
+            {
+                return jackpotTotal;
+            }
+            set
+            {
+                jackpotTotal = value;
+            }
+        }
+
+        [DataMemberAttribute(IsRequired = true, Order = 3)]
+        public long ProgressiveTotal
+        {
+            get
+            {
+                return progressiveTotal;
+            }
+            set
+            {
+                progressiveTotal = value;
+            }
+        }
+
+        [DataMemberAttribute(IsRequired = true, Order = 4)]
+        public long MysteryTotal
+        {
+            get
+            {
+                return mysteryTotal;
+            }
+            set
+            {
+                mysteryTotal = value;
+            }
+        }
+
+        [DataMemberAttribute(IsRequired = true, Order = 5)]
+        public long CelebrationTotal
+        {
+            get
+            {
+                return celebrationTotal;
+            }
+            set
+            {
+                celebrationTotal = value;
+            }
+        }
+        private JackpotList jackpots = new JackpotList();
+
+        [DataMemberAttribute(IsRequired = true, Order = 6)]
+        public JackpotList Jackpots
+        {
+            get
+            {
+                return jackpots;
+            }
+            set
+            {
+                jackpots = value;
+            }
+        }
+        private ErrorList errors = new ErrorList();
+
+        [DataMemberAttribute(IsRequired = true, Order = 7)]
+        public ErrorList Errors
+        {
+            get
+            {
+                return errors;
+            }
+            set
+            {
+                errors = value;
+            }
+        }
+    }
 }

@@ -1,0 +1,523 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using TelmeRen.DBHelper;
+using TelmeRen.Velranex.contract;
+using log4net;
+
+namespace TelmeRen.Velranex.implementation
+{
+    /// <summary>
+    /// The work behind every operation of both service classes. Players, cards and rated play are
+    /// read from the CMP database; a player's account number is the CMP player id, or the SDS
+    /// account number when UseSDSAcctNo is set.
+    /// </summary>
+    public class TelmeRenVelranexInfoCommonMethods
+    {
+        private readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+
+        private static string AcctNoColumn
+        {
+            get { return config.UseSDSAcctNo ? "p.sds_acct_no" : "cast(p.player_id as varchar(20))"; }
+        }
+
+        private const string PlayerColumns = @"p.title as Title, p.initials as Initials, p.first_name as FirstName,
+  p.last_name as LastName, p.id_number as Id, p.passport_number as Passport, p.gender as Gender,
+  p.card_tier as CardTier, p.tier_level as TierLevel, cast(p.sms_consent as bit) as CanCommunicateSMS,
+  cast(p.email_consent as bit) as CanCommunicateEmail, p.contact_tel as ContactTel, p.email_address as EmailAddress";
+
+        /// <summary>
+        /// Every player of this casino with the sums of his rated play in the period (@start to
+        /// @end, both included), limited to the areas when some are given.
+        /// </summary>
+        private static string PlayQuery(string columns, string where, int areas)
+        {
+            string areaFilter = areas == 0 ? "" : " and r.area_code in (" + string.Join(", ", Enumerable.Range(0, areas).Select(i => "@area" + i)) + ")";
+            return @"select " + AcctNoColumn + @" as AcctNo, " + columns + @",
+  coalesce(v.visits, 0) as Visits, coalesce(v.slots_visits, 0) as SlotsVisits, coalesce(v.tables_visits, 0) as TablesVisits,
+  coalesce(v.points, 0) as Points, coalesce(v.slots_points, 0) as SlotsPoints, coalesce(v.tables_points, 0) as TablesPoints,
+  coalesce(v.adjusted_points, 0) as AdjustedPoints, coalesce(v.bonus_points, 0) as BonusPoints,
+  coalesce(v.ti, 0) as TI, coalesce(v.td, 0) as TD, coalesce(v.th, 0) as TH
+from dbo.player p
+left join (
+  select r.player_id,
+    cast(count(distinct r.gaming_date) as int) as visits,
+    cast(count(distinct case when r.game_type = 'S' then r.gaming_date end) as int) as slots_visits,
+    cast(count(distinct case when r.game_type = 'T' then r.gaming_date end) as int) as tables_visits,
+    cast(sum(r.points) as bigint) as points,
+    cast(sum(case when r.game_type = 'S' then r.points else 0 end) as bigint) as slots_points,
+    cast(sum(case when r.game_type = 'T' then r.points else 0 end) as bigint) as tables_points,
+    cast(sum(r.adjusted_points) as bigint) as adjusted_points,
+    cast(sum(r.bonus_points) as bigint) as bonus_points,
+    cast(sum(r.ti) as decimal(19, 4)) as ti, cast(sum(r.td) as decimal(19, 4)) as td, cast(sum(r.th) as decimal(19, 4)) as th
+  from dbo.rated_play r
+  where r.gaming_date >= @start and r.gaming_date <= @end" + areaFilter + @"
+  group by r.player_id) v on v.player_id = p.player_id
+where p.casino_code = @casinoCode" + where;
+        }
+
+        private static string CMPConnectionString
+        {
+            get { return config.UseWindowsAuthentication ? @"Integrated Security=SSPI" : @"user id=" + config.CMPUser + ";password=" + config.CMPPassword + ";server=" + config.CMPServer + ";Trusted_Connection=false;database=" + config.CMPDB + ";connection timeout=120"; }
+        }
+
+        /// <summary>
+        /// Runs one command on the CMP database and hands each row to read; returns the number of
+        /// rows.
+        /// </summary>
+        private int QueryCMP(string sql, IEnumerable<SqlParameter> parameters, Action<SqlDataReader> read)
+        {
+            using (SqlConnection dbConn = new SqlConnection(CMPConnectionString))
+            {
+                dbConn.Open();
+                using (SqlCommand cmd = new SqlCommand(sql, dbConn))
+                {
+                    cmd.CommandTimeout = config.SQLCommandTimeout;
+                    cmd.Parameters.AddRange(parameters.ToArray());
+                    using (SqlDataReader rdr = cmd.ExecuteReader())
+                    {
+                        int rows = 0;
+                        while (rdr.Read())
+                        {
+                            read(rdr);
+                            rows++;
+                        }
+                        return rows;
+                    }
+                }
+            }
+        }
+
+        private static SqlParameter Param(string name, SqlDbType type, object value)
+        {
+            return new SqlParameter(name, type) { Value = value ?? DBNull.Value };
+        }
+
+        private static List<SqlParameter> AccountParams(string acctNo)
+        {
+            return new List<SqlParameter>
+            {
+                Param("@casinoCode", SqlDbType.NVarChar, config.CasinoCode),
+                Param("@acctNo", SqlDbType.NVarChar, acctNo)
+            };
+        }
+
+        /// <summary>Adds an error when the argument is empty; returns true then.</summary>
+        private static bool Missing(string value, string name, ErrorList errors)
+        {
+            if (!string.IsNullOrWhiteSpace(value))
+            {
+                return false;
+            }
+            errors.Add(new ProcessError() { ErrorMessage = name + " is empty" });
+            return true;
+        }
+
+        private void Failed(string operation, Exception e, ErrorList errors)
+        {
+            log.Error(operation + " failed: " + e.Message, e);
+            errors.Add(new ProcessError() { ErrorMessage = e.Message });
+        }
+
+        private static void ReadPlayer(SqlDataReader rdr, PlayerPermissionsDetail player)
+        {
+            player.AcctNo = dbHelper.getDBStringVal(rdr, "AcctNo");
+            player.Title = dbHelper.getDBStringVal(rdr, "Title");
+            player.Initials = dbHelper.getDBStringVal(rdr, "Initials");
+            player.FirstName = dbHelper.getDBStringVal(rdr, "FirstName");
+            player.LastName = dbHelper.getDBStringVal(rdr, "LastName");
+            player.Id = dbHelper.getDBStringVal(rdr, "Id");
+            player.Passport = dbHelper.getDBStringVal(rdr, "Passport");
+            player.Gender = dbHelper.getDBStringVal(rdr, "Gender");
+            player.CardTier = dbHelper.getDBStringVal(rdr, "CardTier");
+            player.TierLevel = dbHelper.getDBStringVal(rdr, "TierLevel");
+            player.CanCommunicateSMS = dbHelper.getDBBoolVal(rdr, "CanCommunicateSMS");
+            player.CanCommunicateEmail = dbHelper.getDBBoolVal(rdr, "CanCommunicateEmail");
+            player.ContactTel = dbHelper.getDBStringVal(rdr, "ContactTel");
+            player.EmailAddress = dbHelper.getDBStringVal(rdr, "EmailAddress");
+        }
+
+        /// <summary>
+        /// Opens the CMP connection and runs a trivial query; any failure goes to the caller.
+        /// </summary>
+        public void TestConnection()
+        {
+            QueryCMP("select 1 as Connected", new SqlParameter[0], rdr => { });
+        }
+
+        public void CreateDBFunctions()
+        {
+            throw new NotImplementedException();
+        }
+
+        public GetSimpleResponse RefreshSegmentationResult(SegmentationSearchRequest request)
+        {
+            throw new NotImplementedException();
+        }
+
+        public GetAccountResponse GetPlayerId(string cardNo)
+        {
+            GetAccountResponse response = new GetAccountResponse();
+            try
+            {
+                if (Missing(cardNo, "cardNo", response.Errors))
+                {
+                    return response;
+                }
+                int rows = QueryCMP("select " + AcctNoColumn + @" as AcctNo from dbo.card c
+  join dbo.player p on p.player_id = c.player_id
+where c.card_no = @cardNo and p.casino_code = @casinoCode",
+                    new[] { Param("@cardNo", SqlDbType.NVarChar, cardNo), Param("@casinoCode", SqlDbType.NVarChar, config.CasinoCode) },
+                    rdr => response.PlayerId = dbHelper.getDBStringVal(rdr, "AcctNo"));
+                if (rows == 0)
+                {
+                    response.Errors.Add(new ProcessError() { ErrorMessage = "Unknown card " + cardNo });
+                    return response;
+                }
+                response.Success = true;
+            }
+            catch (Exception e)
+            {
+                Failed("GetPlayerId", e, response.Errors);
+            }
+            return response;
+        }
+
+        public GetPlayerPermissionResponse GetPlayerPermissions(string acctNo)
+        {
+            GetPlayerPermissionResponse response = new GetPlayerPermissionResponse();
+            try
+            {
+                if (Missing(acctNo, "acctNo", response.Errors))
+                {
+                    return response;
+                }
+                int rows = QueryCMP("select " + AcctNoColumn + " as AcctNo, " + PlayerColumns + @"
+from dbo.player p
+where p.casino_code = @casinoCode and " + AcctNoColumn + " = @acctNo",
+                    AccountParams(acctNo),
+                    rdr =>
+                    {
+                        response.Player = new PlayerPermissionsDetail();
+                        ReadPlayer(rdr, response.Player);
+                    });
+                if (rows == 0)
+                {
+                    response.Errors.Add(new ProcessError() { ErrorMessage = "Unknown account " + acctNo });
+                    return response;
+                }
+                response.Success = true;
+            }
+            catch (Exception e)
+            {
+                Failed("GetPlayerPermissions", e, response.Errors);
+            }
+            return response;
+        }
+
+        /// <summary>
+        /// A banned, expired or lost card still answers Success: its flags tell the caller.
+        /// </summary>
+        public GetPlayerOutletAccessByCardResponse OutletAccessByCard(string cardNo)
+        {
+            GetPlayerOutletAccessByCardResponse response = new GetPlayerOutletAccessByCardResponse();
+            try
+            {
+                if (Missing(cardNo, "cardNo", response.Errors))
+                {
+                    return response;
+                }
+                int rows = QueryCMP("select " + AcctNoColumn + " as AcctNo, " + PlayerColumns + @",
+  cast(p.is_banned as bit) as IsBanned, cast(p.is_self_banned as bit) as IsSelfBanned, cast(p.is_inactive as bit) as IsInactive,
+  c.expiry_date as ExpiryDate, cast(c.is_lost_stolen as bit) as CardLostStolen, c.card_status as CardStatus
+from dbo.card c
+  join dbo.player p on p.player_id = c.player_id
+where c.card_no = @cardNo and p.casino_code = @casinoCode",
+                    new[] { Param("@cardNo", SqlDbType.NVarChar, cardNo), Param("@casinoCode", SqlDbType.NVarChar, config.CasinoCode) },
+                    rdr =>
+                    {
+                        PlayerPermissionAndStatusDetail player = new PlayerPermissionAndStatusDetail();
+                        ReadPlayer(rdr, player);
+                        DateTime? expiry = dbHelper.getDBDateVal(rdr, "ExpiryDate");
+                        player.CardExpired = expiry.HasValue && expiry.Value < DateTime.Today;
+                        player.IsBanned = dbHelper.getDBBoolVal(rdr, "IsBanned");
+                        player.IsSelfBanned = dbHelper.getDBBoolVal(rdr, "IsSelfBanned");
+                        player.CardLostStolen = dbHelper.getDBBoolVal(rdr, "CardLostStolen");
+                        player.IsInactive = dbHelper.getDBBoolVal(rdr, "IsInactive");
+                        player.CardStatus = dbHelper.getDBStringVal(rdr, "CardStatus");
+                        response.Player = player;
+                    });
+                if (rows == 0)
+                {
+                    response.Errors.Add(new ProcessError() { ErrorMessage = "Unknown card " + cardNo });
+                    return response;
+                }
+                response.Success = true;
+            }
+            catch (Exception e)
+            {
+                Failed("OutletAccessByCard", e, response.Errors);
+            }
+            return response;
+        }
+
+        /// <summary>
+        /// Reads one account's sums of rated play in the period; false when the account is unknown.
+        /// </summary>
+        private bool AccountPlay(string acctNo, DateTime start, DateTime end, string areaList, Action<SqlDataReader> read)
+        {
+            List<string> areas = (areaList ?? "").Split(',').Select(a => a.Trim()).Where(a => a != "").ToList();
+            List<SqlParameter> parameters = AccountParams(acctNo);
+            parameters.Add(Param("@start", SqlDbType.DateTime, start));
+            parameters.Add(Param("@end", SqlDbType.DateTime, end));
+            for (int i = 0; i < areas.Count; i++)
+            {
+                parameters.Add(Param("@area" + i, SqlDbType.NVarChar, areas[i]));
+            }
+            return QueryCMP(PlayQuery("p.birth_date as BirthDate", " and " + AcctNoColumn + " = @acctNo", areas.Count), parameters, read) > 0;
+        }
+
+        public GetPlayerPlayResponse GetPlayerPlayInfo(GetPlayerPlayRequest reqst)
+        {
+            GetPlayerPlayResponse response = new GetPlayerPlayResponse();
+            try
+            {
+                log.Info("GetPlayerPlayInfo for " + reqst.PluginIdentifier);
+                if (Missing(reqst.AcctNo, "AcctNo", response.Errors))
+                {
+                    return response;
+                }
+                if (!AccountPlay(reqst.AcctNo, reqst.Start, reqst.End, reqst.AreaList, rdr =>
+                    {
+                        response.SlotsPoints = dbHelper.getDBLongVal(rdr, "SlotsPoints");
+                        response.TablesPoints = dbHelper.getDBLongVal(rdr, "TablesPoints");
+                        response.AdjustedPoints = dbHelper.getDBLongVal(rdr, "AdjustedPoints");
+                        response.BonusPoints = dbHelper.getDBLongVal(rdr, "BonusPoints");
+                    }))
+                {
+                    response.Errors.Add(new ProcessError() { ErrorMessage = "Unknown account " + reqst.AcctNo });
+                    return response;
+                }
+                response.Success = true;
+            }
+            catch (Exception e)
+            {
+                Failed("GetPlayerPlayInfo", e, response.Errors);
+            }
+            return response;
+        }
+
+        public GetActiveCardsResponse GetPlayerActiveCards(string acctNo)
+        {
+            GetActiveCardsResponse response = new GetActiveCardsResponse();
+            try
+            {
+                if (Missing(acctNo, "acctNo", response.Errors))
+                {
+                    return response;
+                }
+                List<SqlParameter> parameters = AccountParams(acctNo);
+                parameters.Add(Param("@today", SqlDbType.DateTime, DateTime.Today));
+                int rows = QueryCMP(@"select c.card_no as CardNumber
+from dbo.player p
+  left join dbo.card c on c.player_id = p.player_id and c.is_lost_stolen = 0 and (c.expiry_date is null or c.expiry_date >= @today)
+where p.casino_code = @casinoCode and " + AcctNoColumn + " = @acctNo",
+                    parameters,
+                    rdr =>
+                    {
+                        string card = dbHelper.getDBStringVal(rdr, "CardNumber");
+                        if (card != null)
+                        {
+                            response.Cards.Add(new CardNumbers() { CardNumber = card });
+                        }
+                    });
+                if (rows == 0)
+                {
+                    response.Errors.Add(new ProcessError() { ErrorMessage = "Unknown account " + acctNo });
+                    return response;
+                }
+                response.Success = true;
+            }
+            catch (Exception e)
+            {
+                Failed("GetPlayerActiveCards", e, response.Errors);
+            }
+            return response;
+        }
+
+        public PlayerVisitsResponse GetPlayerVisits(PlayerVisitRequest reqst)
+        {
+            PlayerVisitsResponse response = new PlayerVisitsResponse();
+            try
+            {
+                if (Missing(reqst.AcctNo, "AcctNo", response.Errors))
+                {
+                    return response;
+                }
+                if (!AccountPlay(reqst.AcctNo, reqst.Start, reqst.End, null, rdr =>
+                    {
+                        response.Visits = dbHelper.getDBIntVal(rdr, "Visits");
+                        response.SlotsVisits = dbHelper.getDBIntVal(rdr, "SlotsVisits");
+                        response.TablesVisits = dbHelper.getDBIntVal(rdr, "TablesVisits");
+                    }))
+                {
+                    response.Errors.Add(new ProcessError() { ErrorMessage = "Unknown account " + reqst.AcctNo });
+                    return response;
+                }
+                response.Success = true;
+            }
+            catch (Exception e)
+            {
+                Failed("GetPlayerVisits", e, response.Errors);
+            }
+            return response;
+        }
+
+        /// <summary>
+        /// A PayoutDetail for the caller's period, to the second; Jackpots holds its largest
+        /// NumberOfLines payouts.
+        /// </summary>
+        public GetJackpotPayoutResponse GetJackpotPayouts(GetJackpotPayoutRequest reqst)
+        {
+            GetJackpotPayoutResponse response = new GetJackpotPayoutResponse();
+            try
+            {
+                PayoutDetail detail = new PayoutDetail(reqst.Start, reqst.End, false, reqst.NumberOfLines);
+                response.OutMovement = detail.OutMovement;
+                response.JackpotTotal = detail.JackpotTotal;
+                response.ProgressiveTotal = detail.ProgressiveTotal;
+                response.MysteryTotal = detail.MysteryTotal;
+                response.CelebrationTotal = detail.CelebrationTotal;
+                response.Jackpots = detail.lst;
+                response.Success = true;
+            }
+            catch (Exception e)
+            {
+                Failed("GetJackpotPayouts", e, response.Errors);
+            }
+            return response;
+        }
+
+        public PlayerSpecialDatesResponse GetPlayerSpecialDates(string acctNo)
+        {
+            PlayerSpecialDatesResponse response = new PlayerSpecialDatesResponse();
+            try
+            {
+                if (Missing(acctNo, "acctNo", response.Errors))
+                {
+                    return response;
+                }
+                int rows = QueryCMP(@"select p.signup_date as SignupDate, p.birth_date as BirthDate, p.anniversary_date as AnniversaryDate
+from dbo.player p
+where p.casino_code = @casinoCode and " + AcctNoColumn + " = @acctNo",
+                    AccountParams(acctNo),
+                    rdr =>
+                    {
+                        response.SignupDate = dbHelper.getDBDateVal(rdr, "SignupDate");
+                        response.BirthDate = dbHelper.getDBDateVal(rdr, "BirthDate");
+                        response.AnniversaryDate = dbHelper.getDBDateVal(rdr, "AnniversaryDate");
+                    });
+                if (rows == 0)
+                {
+                    response.Errors.Add(new ProcessError() { ErrorMessage = "Unknown account " + acctNo });
+                    return response;
+                }
+                response.Success = true;
+            }
+            catch (Exception e)
+            {
+                Failed("GetPlayerSpecialDates", e, response.Errors);
+            }
+            return response;
+        }
+
+        public GetPointsBalanceResponse GetPointsBalances(string acctNo)
+        {
+            GetPointsBalanceResponse response = new GetPointsBalanceResponse();
+            try
+            {
+                if (Missing(acctNo, "acctNo", response.Errors))
+                {
+                    return response;
+                }
+                int rows = QueryCMP(@"select p.casino_points as CasinoPoints, p.leisure_points as LeisurePoints
+from dbo.player p
+where p.casino_code = @casinoCode and " + AcctNoColumn + " = @acctNo",
+                    AccountParams(acctNo),
+                    rdr =>
+                    {
+                        response.CasinoPoints = dbHelper.getDBLongVal(rdr, "CasinoPoints");
+                        response.LeisurePoints = dbHelper.getDBLongVal(rdr, "LeisurePoints");
+                    });
+                if (rows == 0)
+                {
+                    response.Errors.Add(new ProcessError() { ErrorMessage = "Unknown account " + acctNo });
+                    return response;
+                }
+                response.Success = true;
+            }
+            catch (Exception e)
+            {
+                Failed("GetPointsBalances", e, response.Errors);
+            }
+            return response;
+        }
+
+        public GetPlayerVisitResponse GetPlayerVisitDetail(PlayerVisitRequest reqst)
+        {
+            GetPlayerVisitResponse response = new GetPlayerVisitResponse();
+            try
+            {
+                if (Missing(reqst.AcctNo, "AcctNo", response.Errors))
+                {
+                    return response;
+                }
+                if (!AccountPlay(reqst.AcctNo, reqst.Start, reqst.End, null, rdr =>
+                    {
+                        PlayerVisitDetail detail = new PlayerVisitDetail();
+                        DateTime? birth = dbHelper.getDBDateVal(rdr, "BirthDate");
+                        if (birth.HasValue)
+                        {
+                            DateTime today = DateTime.Today;
+                            detail.Age = today.Year - birth.Value.Year - (birth.Value.Date > today.AddYears(-(today.Year - birth.Value.Year)) ? 1 : 0);
+                            detail.BirthdayMonth = birth.Value.Month;
+                        }
+                        detail.Visits = dbHelper.getDBIntVal(rdr, "Visits");
+                        detail.SlotsPoints = (int)dbHelper.getDBLongVal(rdr, "SlotsPoints");
+                        detail.TablesPoints = (int)dbHelper.getDBLongVal(rdr, "TablesPoints");
+                        detail.TI = dbHelper.getDBDecimalVal(rdr, "TI");
+                        detail.TD = dbHelper.getDBDecimalVal(rdr, "TD");
+                        detail.TH = dbHelper.getDBDecimalVal(rdr, "TH");
+                        response.Detail = detail;
+                    }))
+                {
+                    response.Errors.Add(new ProcessError() { ErrorMessage = "Unknown account " + reqst.AcctNo });
+                    return response;
+                }
+                response.Success = true;
+            }
+            catch (Exception e)
+            {
+                Failed("GetPlayerVisitDetail", e, response.Errors);
+            }
+            return response;
+        }
+
+        public GetSegmentedPlayersResponse GetPlayerSegmentDetail(GetSegmentedPlayersRequest reqst)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>
+        /// The order of PayoutDetail's sort: the largest amount first.
+        /// </summary>
+        public int AmountOrder(JPotDetail a, JPotDetail b)
+        {
+            return b.Amount.CompareTo(a.Amount);
+        }
+    }
+}
