@@ -149,14 +149,189 @@ where p.casino_code = @casinoCode" + where;
             QueryCMP("select 1 as Connected", new SqlParameter[0], rdr => { });
         }
 
+        /// <summary>
+        /// The date rules of the segment searches: whole years from a date to today, its next
+        /// anniversary (today included), the days to it, and its month and week of the year.
+        /// </summary>
+        private static readonly string[] DBFunctions =
+        {
+            @"create or alter function dbo.fnWholeYears(@d datetime) returns int as begin
+  return datediff(year, @d, getdate()) - case when dateadd(year, datediff(year, @d, getdate()), @d) > cast(getdate() as date) then 1 else 0 end
+end",
+            @"create or alter function dbo.fnNextAnniversary(@d datetime) returns datetime as begin
+  return dateadd(year, datediff(year, @d, getdate()) + case when dateadd(year, datediff(year, @d, getdate()), @d) < cast(getdate() as date) then 1 else 0 end, @d)
+end",
+            @"create or alter function dbo.fnDaysToAnniversary(@d datetime) returns int as begin
+  return datediff(day, getdate(), dbo.fnNextAnniversary(@d))
+end",
+            @"create or alter function dbo.fnAnniversaryMonth(@d datetime) returns int as begin
+  return month(dbo.fnNextAnniversary(@d))
+end",
+            @"create or alter function dbo.fnAnniversaryWeek(@d datetime) returns int as begin
+  return datepart(week, dbo.fnNextAnniversary(@d))
+end"
+        };
+
+        /// <summary>
+        /// Creates or replaces the functions in the CMP database, so a second call is harmless;
+        /// any failure goes to the caller.
+        /// </summary>
         public void CreateDBFunctions()
         {
-            throw new NotImplementedException();
+            foreach (string function in DBFunctions)
+            {
+                QueryCMP(function, new SqlParameter[0], rdr => { });
+            }
         }
 
+        private static readonly string[] PlayBounds = { "coalesce(v.points, 0)", "coalesce(v.slots_points, 0)", "coalesce(v.tables_points, 0)", "coalesce(v.visits, 0)", "coalesce(v.slots_visits, 0)", "coalesce(v.tables_visits, 0)" };
+
+        private const string SegmentColumns = PlayerColumns + @",
+  dbo.fnWholeYears(p.birth_date) as Age, p.birth_date as Birthday, p.signup_date as Signup";
+
+        private static string Years(string column)
+        {
+            return "dbo.fnWholeYears(" + column + ")";
+        }
+
+        /// <summary>The conditions of a segment search, with their parameters.</summary>
+        private class SegmentFilter
+        {
+            public readonly List<string> Conditions = new List<string>();
+            public readonly List<SqlParameter> Parameters = new List<SqlParameter>();
+
+            private string Add(SqlDbType type, object value)
+            {
+                string name = "@f" + Parameters.Count;
+                Parameters.Add(Param(name, type, value));
+                return name;
+            }
+
+            /// <summary>A minimum of 0 lets all through; a null maximum sets no upper bound.</summary>
+            public void Range(string expression, long min, long? max)
+            {
+                if (min > 0)
+                {
+                    Conditions.Add(expression + " >= " + Add(SqlDbType.BigInt, min));
+                }
+                if (max.HasValue)
+                {
+                    Conditions.Add(expression + " <= " + Add(SqlDbType.BigInt, max.Value));
+                }
+            }
+
+            public void Ranges(string[] expressions, long[] mins, long?[] maxes)
+            {
+                for (int i = 0; i < expressions.Length; i++)
+                {
+                    Range(expressions[i], mins[i], maxes[i]);
+                }
+            }
+
+            /// <summary>The condition, with {0} standing for the list of values; none: not set.</summary>
+            public void In<T>(string condition, IEnumerable<T> values, SqlDbType type)
+            {
+                if (values != null && values.Any())
+                {
+                    Conditions.Add(string.Format(condition, string.Join(", ", values.Select(v => Add(type, v)))));
+                }
+            }
+
+            /// <summary>The next anniversary of the date: within days, in that month, week, or today (0 or false: not set).</summary>
+            public void Anniversary(string column, long days, long month, long week, bool today)
+            {
+                Range("dbo.fnDaysToAnniversary(" + column + ")", 0, days > 0 ? days : (long?)null);
+                if (month != 0)
+                {
+                    Conditions.Add("dbo.fnAnniversaryMonth(" + column + ") = " + Add(SqlDbType.BigInt, month));
+                }
+                if (week != 0)
+                {
+                    Conditions.Add("dbo.fnAnniversaryWeek(" + column + ") = " + Add(SqlDbType.BigInt, week));
+                }
+                if (today)
+                {
+                    Conditions.Add("dbo.fnDaysToAnniversary(" + column + ") = 0");
+                }
+            }
+
+            /// <summary>
+            /// Month and day of the date from start to end (yyyy-MM-dd, the year passed over); a
+            /// window whose start comes after its end crosses the new year.
+            /// </summary>
+            public void Window(string column, string start, string end)
+            {
+                string monthDay = "(month(" + column + ") * 100 + day(" + column + "))";
+                long? from = MonthDay(start);
+                long? to = MonthDay(end);
+                if (from.HasValue && to.HasValue && from > to)
+                {
+                    Conditions.Add("(" + monthDay + " >= " + Add(SqlDbType.BigInt, from) + " or " + monthDay + " <= " + Add(SqlDbType.BigInt, to) + ")");
+                    return;
+                }
+                Range(monthDay, from ?? 0, to);
+            }
+
+            private static long? MonthDay(string day)
+            {
+                DateTime? date = Day(day);
+                return date.HasValue ? date.Value.Month * 100 + date.Value.Day : (long?)null;
+            }
+        }
+
+        /// <summary>A date written yyyy-MM-dd; null or empty is none.</summary>
+        private static DateTime? Day(string day)
+        {
+            return string.IsNullOrEmpty(day) ? (DateTime?)null : DateTime.ParseExact(day, "yyyy-MM-dd", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The players of this casino that meet every condition, with play from start to end.</summary>
+        private string SegmentQuery(SegmentFilter filter, DateTime? start, DateTime? end)
+        {
+            filter.Parameters.Add(Param("@casinoCode", SqlDbType.NVarChar, config.CasinoCode));
+            filter.Parameters.Add(Param("@start", SqlDbType.DateTime, start ?? new DateTime(1753, 1, 1)));
+            filter.Parameters.Add(Param("@end", SqlDbType.DateTime, end ?? new DateTime(9999, 12, 31)));
+            return PlayQuery(SegmentColumns, string.Concat(filter.Conditions.Select(c => "\n  and " + c)), 0);
+        }
+
+        /// <summary>
+        /// Writes the account numbers of the matching players for the promotion trigger into the
+        /// promotions database, in place of that trigger's earlier result.
+        /// </summary>
         public GetSimpleResponse RefreshSegmentationResult(SegmentationSearchRequest request)
         {
-            throw new NotImplementedException();
+            GetSimpleResponse response = new GetSimpleResponse();
+            try
+            {
+                SegmentFilter filter = new SegmentFilter();
+                Func<int, long?> max = value => value == int.MaxValue ? (long?)null : value;
+                filter.Ranges(PlayBounds,
+                    new long[] { request.minPoints, request.minSlotsPoints, request.minTablesPoints, request.minVisits, request.minSlotsVisits, request.minTablesVisits },
+                    new[] { max(request.maxPoints), max(request.maxSlotsPoints), max(request.maxTablesPoints), max(request.maxVisits), max(request.maxSlotsVisits), max(request.maxTablesVisits) });
+                filter.Range(Years("p.birth_date"), request.minAge, max(request.maxAge));
+                filter.Range(Years("p.signup_date"), request.minSignupAge, max(request.maxSignupAge));
+                filter.Anniversary("p.birth_date", request.daysUntilNextBDay, request.birthdayMonth, request.birthdayWeek, request.birthdayToday);
+                filter.Anniversary("p.signup_date", request.daysUnitlNextAniversary, request.aniversaryMonth, request.aniversaryWeek, request.aniversaryToday);
+                filter.In("p.card_tier in ({0})", request.TierCodes, SqlDbType.NVarChar);
+                filter.In("p.player_id in (select g.player_id from dbo.player_group g where g.group_id in ({0}))", request.GroupIds, SqlDbType.Int);
+                filter.In(AcctNoColumn + " in ({0})", request.AccountList, SqlDbType.NVarChar);
+                if (request.gender == 1 || request.gender == 2)
+                {
+                    filter.Conditions.Add("p.gender = " + (request.gender == 1 ? "'M'" : "'F'"));
+                }
+                string query = SegmentQuery(filter, request.UseCustomDatePeriods ? request.StartDate : (DateTime?)null, request.UseCustomDatePeriods ? request.EndDate : (DateTime?)null);
+                string table = "[" + config.LinkedServer + "].[" + config.LinkedDB + "].dbo.segmentation_result";
+                filter.Parameters.Add(Param("@triggerId", SqlDbType.BigInt, request.PromotionTriggerHeaderTxID));
+                QueryCMP("delete from " + table + " where promotion_trigger_header_tx_id = @triggerId;\n" +
+                    "insert into " + table + " (promotion_trigger_header_tx_id, acct_no)\nselect @triggerId, s.AcctNo from (\n" + query + ") s",
+                    filter.Parameters, rdr => { });
+                response.Success = true;
+            }
+            catch (Exception e)
+            {
+                Failed("RefreshSegmentationResult", e, response.Errors);
+            }
+            return response;
         }
 
         public GetAccountResponse GetPlayerId(string cardNo)
@@ -507,9 +682,68 @@ where p.casino_code = @casinoCode and " + AcctNoColumn + " = @acctNo",
             return response;
         }
 
+        /// <summary>
+        /// Counts this casino's players that meet every bound that is set (a maximum of 0 is not
+        /// set); Players holds their details only when Detail is asked for.
+        /// </summary>
         public GetSegmentedPlayersResponse GetPlayerSegmentDetail(GetSegmentedPlayersRequest reqst)
         {
-            throw new NotImplementedException();
+            GetSegmentedPlayersResponse response = new GetSegmentedPlayersResponse();
+            try
+            {
+                SegmentFilter filter = new SegmentFilter();
+                Func<long, long?> max = value => value > 0 ? value : (long?)null;
+                filter.Ranges(PlayBounds,
+                    new[] { reqst.MinPoints, reqst.MinSlotsPoints, reqst.MinTablesPoints, reqst.MinVisits, reqst.MinSlotsVisits, reqst.MinTablesVisits },
+                    new[] { max(reqst.MaxPoints), max(reqst.MaxSlotsPoints), max(reqst.MaxTablesPoints), max(reqst.MaxVisits), max(reqst.MaxSlotsVisits), max(reqst.MaxTablesVisits) });
+                filter.Range(Years("p.birth_date"), reqst.MinAge, max(reqst.MaxAge));
+                filter.Range(Years("p.signup_date"), reqst.MinSignupAge, max(reqst.MaxSignupAge));
+                filter.Range(Years("p.anniversary_date"), reqst.MinWeddingAnniversaryAge, max(reqst.MaxWeddingAnniversaryAge));
+                filter.Window("p.birth_date", reqst.BirthdayStart, reqst.BirthdayEnd);
+                filter.Window("p.signup_date", reqst.SignupStart, reqst.SignupEnd);
+                filter.Window("p.anniversary_date", reqst.WeddingAnniversaryStart, reqst.WeddingAnniversaryEnd);
+                filter.Anniversary("p.birth_date", 0, reqst.BirthdayMonth, reqst.BirthdayWeek, false);
+                filter.Anniversary("p.signup_date", 0, reqst.SignupAnniversaryMonth, reqst.SignupAnniversaryWeek, false);
+                filter.Anniversary("p.anniversary_date", 0, reqst.WeddingAnniversaryMonth, reqst.WeddingAnniversaryWeek, false);
+                QueryCMP(SegmentQuery(filter, Day(reqst.Start), Day(reqst.End)), filter.Parameters, rdr =>
+                {
+                    response.PlayerNum++;
+                    if (!reqst.Detail)
+                    {
+                        return;
+                    }
+                    PlayerPermissionsDetail player = new PlayerPermissionsDetail();
+                    ReadPlayer(rdr, player);
+                    response.Players.Add(new PlayerDetail()
+                    {
+                        AcctNo = player.AcctNo,
+                        Title = player.Title,
+                        Initials = player.Initials,
+                        FirstName = player.FirstName,
+                        LastName = player.LastName,
+                        Id = player.Id,
+                        Passport = player.Passport,
+                        Gender = player.Gender,
+                        CardTier = player.CardTier,
+                        CanCommunicateSMS = player.CanCommunicateSMS,
+                        CanCommunicateEmail = player.CanCommunicateEmail,
+                        ContactTel = player.ContactTel,
+                        EmailAddress = player.EmailAddress,
+                        Visits = dbHelper.getDBIntVal(rdr, "Visits"),
+                        SlotsPoints = (int)dbHelper.getDBLongVal(rdr, "SlotsPoints"),
+                        TablesPoints = (int)dbHelper.getDBLongVal(rdr, "TablesPoints"),
+                        Age = dbHelper.getDBIntVal(rdr, "Age"),
+                        Birthday = dbHelper.getDBDateVal(rdr, "Birthday")?.ToString("yyyy-MM-dd"),
+                        Signup = dbHelper.getDBDateVal(rdr, "Signup")?.ToString("yyyy-MM-dd")
+                    });
+                });
+                response.Success = true;
+            }
+            catch (Exception e)
+            {
+                Failed("GetPlayerSegmentDetail", e, response.Errors);
+            }
+            return response;
         }
 
         /// <summary>
