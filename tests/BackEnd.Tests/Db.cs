@@ -32,6 +32,18 @@ namespace BackEnd.Tests
             }
         }
 
+        /// <summary>The first column of every row, as text.</summary>
+        public static string[] Column(string database, string sql)
+        {
+            using (var conn = Open(database))
+            using (var reader = new SqlCommand(sql, conn).ExecuteReader())
+            {
+                var values = new System.Collections.Generic.List<string>();
+                while (reader.Read()) values.Add(reader[0].ToString());
+                return values.ToArray();
+            }
+        }
+
         /// <summary>Runs statements that take no values, such as emptying a table.</summary>
         public static void Exec(string database, string sql)
         {
