@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using TelmeRen.Velranex.contract;
 using TelmeRen.Velranex.implementation;
 using Xunit;
@@ -80,6 +81,31 @@ delete from accounting.meter_value_rollup; delete from accounting.asset_configur
             Assert.True(empty.Success);
             Assert.Equal(0, empty.JackpotTotal + empty.ProgressiveTotal + empty.MysteryTotal + empty.CelebrationTotal + empty.OutMovement);
             Assert.Empty(empty.Jackpots);
+        }
+
+        [Fact]
+        public void WithoutACurrentArchiveOnlyThePreviousOneIsRead()
+        {
+            Slip(Live, 1, new DateTime(2025, 3, 10, 10, 0, 0), 2, 150000, 0);
+            Rollup(Live, new DateTime(2025, 3, 20), 1000000);
+            Slip(Current, 5, new DateTime(2025, 3, 5, 10, 0, 0), 2, 100000, 0);
+            Slip(Previous, 7, new DateTime(2025, 3, 2, 10, 0, 0), 2, 30000, 0);
+            Rollup(Previous, new DateTime(2025, 3, 2), 30000);
+            FieldInfo current = typeof(config).GetField("sdsCurrentReportingDB", BindingFlags.NonPublic | BindingFlags.Static);
+            object configured = current.GetValue(null);
+            current.SetValue(null, "");
+            try
+            {
+                var response = new TelmeRenVelranexInfoService().GetJackpotPayouts(new GetJackpotPayoutRequest { Start = new DateTime(2025, 3, 1), End = new DateTime(2025, 3, 31), NumberOfLines = 0 });
+                Assert.True(response.Success, string.Join(";", response.Errors.Select(e => e.ErrorMessage)));
+                Assert.Equal(1500 + 300, response.JackpotTotal);
+                Assert.Equal(300, response.OutMovement);
+                Assert.Empty(response.Jackpots);
+            }
+            finally
+            {
+                current.SetValue(null, configured);
+            }
         }
 
         [Fact]

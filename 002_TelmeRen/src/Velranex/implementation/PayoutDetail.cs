@@ -544,7 +544,7 @@ where
             // maxFDRDate. The caller then reads the same shape either way.
             if (db == null || db == "")
             {
-                return "select '" + maxFDRDate.ToString("yyyy-MM-dd") + "' as maxFDR, cast(0.00 as float) as sds_wins";
+                return "select cast('" + maxFDRDate.ToString("yyyy-MM-dd") + "' as datetime) as maxFDR, cast(0.00 as float) as sds_wins";
             }
             return @"declare @startDateTime datetime = '" + startString + @"'
 declare @endDateTime datetime = '" + endString + @"'
