@@ -97,13 +97,34 @@ where p.casino_code = @casinoCode" + where;
             return new SqlParameter(name, type) { Value = value ?? DBNull.Value };
         }
 
-        private static List<SqlParameter> AccountParams(string acctNo)
+        private static string ByAccount
         {
-            return new List<SqlParameter>
+            get { return "\nwhere p.casino_code = @casinoCode and " + AcctNoColumn + " = @acctNo"; }
+        }
+
+        private const string ByCard = @"
+from dbo.card c
+  join dbo.player p on p.player_id = c.player_id
+where c.card_no = @cardNo and p.casino_code = @casinoCode";
+
+        /// <summary>
+        /// Reads the rows that sql finds for one account or card of this casino (@acctNo or
+        /// @cardNo); an empty argument or no row adds an error and answers false.
+        /// </summary>
+        private bool Lookup(string key, string name, string sql, List<SqlParameter> parameters, ErrorList errors, Action<SqlDataReader> read)
+        {
+            if (Missing(key, name, errors))
             {
-                Param("@casinoCode", SqlDbType.NVarChar, config.CasinoCode),
-                Param("@acctNo", SqlDbType.NVarChar, acctNo)
-            };
+                return false;
+            }
+            parameters.Add(Param("@casinoCode", SqlDbType.NVarChar, config.CasinoCode));
+            parameters.Add(Param("@" + name, SqlDbType.NVarChar, key));
+            if (QueryCMP(sql, parameters, read) > 0)
+            {
+                return true;
+            }
+            errors.Add(new ProcessError() { ErrorMessage = (name == "cardNo" ? "Unknown card " : "Unknown account ") + key });
+            return false;
         }
 
         /// <summary>Adds an error when the argument is empty; returns true then.</summary>
@@ -339,21 +360,8 @@ end"
             GetAccountResponse response = new GetAccountResponse();
             try
             {
-                if (Missing(cardNo, "cardNo", response.Errors))
-                {
-                    return response;
-                }
-                int rows = QueryCMP("select " + AcctNoColumn + @" as AcctNo from dbo.card c
-  join dbo.player p on p.player_id = c.player_id
-where c.card_no = @cardNo and p.casino_code = @casinoCode",
-                    new[] { Param("@cardNo", SqlDbType.NVarChar, cardNo), Param("@casinoCode", SqlDbType.NVarChar, config.CasinoCode) },
+                response.Success = Lookup(cardNo, "cardNo", "select " + AcctNoColumn + " as AcctNo" + ByCard, new List<SqlParameter>(), response.Errors,
                     rdr => response.PlayerId = dbHelper.getDBStringVal(rdr, "AcctNo"));
-                if (rows == 0)
-                {
-                    response.Errors.Add(new ProcessError() { ErrorMessage = "Unknown card " + cardNo });
-                    return response;
-                }
-                response.Success = true;
             }
             catch (Exception e)
             {
@@ -367,25 +375,12 @@ where c.card_no = @cardNo and p.casino_code = @casinoCode",
             GetPlayerPermissionResponse response = new GetPlayerPermissionResponse();
             try
             {
-                if (Missing(acctNo, "acctNo", response.Errors))
-                {
-                    return response;
-                }
-                int rows = QueryCMP("select " + AcctNoColumn + " as AcctNo, " + PlayerColumns + @"
-from dbo.player p
-where p.casino_code = @casinoCode and " + AcctNoColumn + " = @acctNo",
-                    AccountParams(acctNo),
+                response.Success = Lookup(acctNo, "acctNo", "select " + AcctNoColumn + " as AcctNo, " + PlayerColumns + "\nfrom dbo.player p" + ByAccount, new List<SqlParameter>(), response.Errors,
                     rdr =>
                     {
                         response.Player = new PlayerPermissionsDetail();
                         ReadPlayer(rdr, response.Player);
                     });
-                if (rows == 0)
-                {
-                    response.Errors.Add(new ProcessError() { ErrorMessage = "Unknown account " + acctNo });
-                    return response;
-                }
-                response.Success = true;
             }
             catch (Exception e)
             {
@@ -402,17 +397,10 @@ where p.casino_code = @casinoCode and " + AcctNoColumn + " = @acctNo",
             GetPlayerOutletAccessByCardResponse response = new GetPlayerOutletAccessByCardResponse();
             try
             {
-                if (Missing(cardNo, "cardNo", response.Errors))
-                {
-                    return response;
-                }
-                int rows = QueryCMP("select " + AcctNoColumn + " as AcctNo, " + PlayerColumns + @",
+                response.Success = Lookup(cardNo, "cardNo", "select " + AcctNoColumn + " as AcctNo, " + PlayerColumns + @",
   cast(p.is_banned as bit) as IsBanned, cast(p.is_self_banned as bit) as IsSelfBanned, cast(p.is_inactive as bit) as IsInactive,
-  c.expiry_date as ExpiryDate, cast(c.is_lost_stolen as bit) as CardLostStolen, c.card_status as CardStatus
-from dbo.card c
-  join dbo.player p on p.player_id = c.player_id
-where c.card_no = @cardNo and p.casino_code = @casinoCode",
-                    new[] { Param("@cardNo", SqlDbType.NVarChar, cardNo), Param("@casinoCode", SqlDbType.NVarChar, config.CasinoCode) },
+  c.expiry_date as ExpiryDate, cast(c.is_lost_stolen as bit) as CardLostStolen, c.card_status as CardStatus" + ByCard,
+                    new List<SqlParameter>(), response.Errors,
                     rdr =>
                     {
                         PlayerPermissionAndStatusDetail player = new PlayerPermissionAndStatusDetail();
@@ -426,12 +414,6 @@ where c.card_no = @cardNo and p.casino_code = @casinoCode",
                         player.CardStatus = dbHelper.getDBStringVal(rdr, "CardStatus");
                         response.Player = player;
                     });
-                if (rows == 0)
-                {
-                    response.Errors.Add(new ProcessError() { ErrorMessage = "Unknown card " + cardNo });
-                    return response;
-                }
-                response.Success = true;
             }
             catch (Exception e)
             {
@@ -441,19 +423,22 @@ where c.card_no = @cardNo and p.casino_code = @casinoCode",
         }
 
         /// <summary>
-        /// Reads one account's sums of rated play in the period; false when the account is unknown.
+        /// Reads one account's sums of rated play in the period, in the areas of the comma-separated
+        /// list (none: all); an empty or unknown account adds an error and answers false.
         /// </summary>
-        private bool AccountPlay(string acctNo, DateTime start, DateTime end, string areaList, Action<SqlDataReader> read)
+        private bool AccountPlay(string acctNo, DateTime start, DateTime end, string areaList, ErrorList errors, Action<SqlDataReader> read)
         {
             List<string> areas = (areaList ?? "").Split(',').Select(a => a.Trim()).Where(a => a != "").ToList();
-            List<SqlParameter> parameters = AccountParams(acctNo);
-            parameters.Add(Param("@start", SqlDbType.DateTime, start));
-            parameters.Add(Param("@end", SqlDbType.DateTime, end));
+            List<SqlParameter> parameters = new List<SqlParameter>
+            {
+                Param("@start", SqlDbType.DateTime, start),
+                Param("@end", SqlDbType.DateTime, end)
+            };
             for (int i = 0; i < areas.Count; i++)
             {
                 parameters.Add(Param("@area" + i, SqlDbType.NVarChar, areas[i]));
             }
-            return QueryCMP(PlayQuery("p.birth_date as BirthDate", " and " + AcctNoColumn + " = @acctNo", areas.Count), parameters, read) > 0;
+            return Lookup(acctNo, "acctNo", PlayQuery("p.birth_date as BirthDate", " and " + AcctNoColumn + " = @acctNo", areas.Count), parameters, errors, read);
         }
 
         public GetPlayerPlayResponse GetPlayerPlayInfo(GetPlayerPlayRequest reqst)
@@ -462,22 +447,13 @@ where c.card_no = @cardNo and p.casino_code = @casinoCode",
             try
             {
                 log.Info("GetPlayerPlayInfo for " + reqst.PluginIdentifier);
-                if (Missing(reqst.AcctNo, "AcctNo", response.Errors))
-                {
-                    return response;
-                }
-                if (!AccountPlay(reqst.AcctNo, reqst.Start, reqst.End, reqst.AreaList, rdr =>
+                response.Success = AccountPlay(reqst.AcctNo, reqst.Start, reqst.End, reqst.AreaList, response.Errors, rdr =>
                     {
                         response.SlotsPoints = dbHelper.getDBLongVal(rdr, "SlotsPoints");
                         response.TablesPoints = dbHelper.getDBLongVal(rdr, "TablesPoints");
                         response.AdjustedPoints = dbHelper.getDBLongVal(rdr, "AdjustedPoints");
                         response.BonusPoints = dbHelper.getDBLongVal(rdr, "BonusPoints");
-                    }))
-                {
-                    response.Errors.Add(new ProcessError() { ErrorMessage = "Unknown account " + reqst.AcctNo });
-                    return response;
-                }
-                response.Success = true;
+                    });
             }
             catch (Exception e)
             {
@@ -491,17 +467,10 @@ where c.card_no = @cardNo and p.casino_code = @casinoCode",
             GetActiveCardsResponse response = new GetActiveCardsResponse();
             try
             {
-                if (Missing(acctNo, "acctNo", response.Errors))
-                {
-                    return response;
-                }
-                List<SqlParameter> parameters = AccountParams(acctNo);
-                parameters.Add(Param("@today", SqlDbType.DateTime, DateTime.Today));
-                int rows = QueryCMP(@"select c.card_no as CardNumber
+                response.Success = Lookup(acctNo, "acctNo", @"select c.card_no as CardNumber
 from dbo.player p
-  left join dbo.card c on c.player_id = p.player_id and c.is_lost_stolen = 0 and (c.expiry_date is null or c.expiry_date >= @today)
-where p.casino_code = @casinoCode and " + AcctNoColumn + " = @acctNo",
-                    parameters,
+  left join dbo.card c on c.player_id = p.player_id and c.is_lost_stolen = 0 and (c.expiry_date is null or c.expiry_date >= @today)" + ByAccount,
+                    new List<SqlParameter> { Param("@today", SqlDbType.DateTime, DateTime.Today) }, response.Errors,
                     rdr =>
                     {
                         string card = dbHelper.getDBStringVal(rdr, "CardNumber");
@@ -510,12 +479,6 @@ where p.casino_code = @casinoCode and " + AcctNoColumn + " = @acctNo",
                             response.Cards.Add(new CardNumbers() { CardNumber = card });
                         }
                     });
-                if (rows == 0)
-                {
-                    response.Errors.Add(new ProcessError() { ErrorMessage = "Unknown account " + acctNo });
-                    return response;
-                }
-                response.Success = true;
             }
             catch (Exception e)
             {
@@ -529,21 +492,12 @@ where p.casino_code = @casinoCode and " + AcctNoColumn + " = @acctNo",
             PlayerVisitsResponse response = new PlayerVisitsResponse();
             try
             {
-                if (Missing(reqst.AcctNo, "AcctNo", response.Errors))
-                {
-                    return response;
-                }
-                if (!AccountPlay(reqst.AcctNo, reqst.Start, reqst.End, null, rdr =>
+                response.Success = AccountPlay(reqst.AcctNo, reqst.Start, reqst.End, null, response.Errors, rdr =>
                     {
                         response.Visits = dbHelper.getDBIntVal(rdr, "Visits");
                         response.SlotsVisits = dbHelper.getDBIntVal(rdr, "SlotsVisits");
                         response.TablesVisits = dbHelper.getDBIntVal(rdr, "TablesVisits");
-                    }))
-                {
-                    response.Errors.Add(new ProcessError() { ErrorMessage = "Unknown account " + reqst.AcctNo });
-                    return response;
-                }
-                response.Success = true;
+                    });
             }
             catch (Exception e)
             {
@@ -582,26 +536,13 @@ where p.casino_code = @casinoCode and " + AcctNoColumn + " = @acctNo",
             PlayerSpecialDatesResponse response = new PlayerSpecialDatesResponse();
             try
             {
-                if (Missing(acctNo, "acctNo", response.Errors))
-                {
-                    return response;
-                }
-                int rows = QueryCMP(@"select p.signup_date as SignupDate, p.birth_date as BirthDate, p.anniversary_date as AnniversaryDate
-from dbo.player p
-where p.casino_code = @casinoCode and " + AcctNoColumn + " = @acctNo",
-                    AccountParams(acctNo),
+                response.Success = Lookup(acctNo, "acctNo", "select p.signup_date as SignupDate, p.birth_date as BirthDate, p.anniversary_date as AnniversaryDate\nfrom dbo.player p" + ByAccount, new List<SqlParameter>(), response.Errors,
                     rdr =>
                     {
                         response.SignupDate = dbHelper.getDBDateVal(rdr, "SignupDate");
                         response.BirthDate = dbHelper.getDBDateVal(rdr, "BirthDate");
                         response.AnniversaryDate = dbHelper.getDBDateVal(rdr, "AnniversaryDate");
                     });
-                if (rows == 0)
-                {
-                    response.Errors.Add(new ProcessError() { ErrorMessage = "Unknown account " + acctNo });
-                    return response;
-                }
-                response.Success = true;
             }
             catch (Exception e)
             {
@@ -615,25 +556,12 @@ where p.casino_code = @casinoCode and " + AcctNoColumn + " = @acctNo",
             GetPointsBalanceResponse response = new GetPointsBalanceResponse();
             try
             {
-                if (Missing(acctNo, "acctNo", response.Errors))
-                {
-                    return response;
-                }
-                int rows = QueryCMP(@"select p.casino_points as CasinoPoints, p.leisure_points as LeisurePoints
-from dbo.player p
-where p.casino_code = @casinoCode and " + AcctNoColumn + " = @acctNo",
-                    AccountParams(acctNo),
+                response.Success = Lookup(acctNo, "acctNo", "select p.casino_points as CasinoPoints, p.leisure_points as LeisurePoints\nfrom dbo.player p" + ByAccount, new List<SqlParameter>(), response.Errors,
                     rdr =>
                     {
                         response.CasinoPoints = dbHelper.getDBLongVal(rdr, "CasinoPoints");
                         response.LeisurePoints = dbHelper.getDBLongVal(rdr, "LeisurePoints");
                     });
-                if (rows == 0)
-                {
-                    response.Errors.Add(new ProcessError() { ErrorMessage = "Unknown account " + acctNo });
-                    return response;
-                }
-                response.Success = true;
             }
             catch (Exception e)
             {
@@ -647,11 +575,7 @@ where p.casino_code = @casinoCode and " + AcctNoColumn + " = @acctNo",
             GetPlayerVisitResponse response = new GetPlayerVisitResponse();
             try
             {
-                if (Missing(reqst.AcctNo, "AcctNo", response.Errors))
-                {
-                    return response;
-                }
-                if (!AccountPlay(reqst.AcctNo, reqst.Start, reqst.End, null, rdr =>
+                response.Success = AccountPlay(reqst.AcctNo, reqst.Start, reqst.End, null, response.Errors, rdr =>
                     {
                         PlayerVisitDetail detail = new PlayerVisitDetail();
                         DateTime? birth = dbHelper.getDBDateVal(rdr, "BirthDate");
@@ -668,12 +592,7 @@ where p.casino_code = @casinoCode and " + AcctNoColumn + " = @acctNo",
                         detail.TD = dbHelper.getDBDecimalVal(rdr, "TD");
                         detail.TH = dbHelper.getDBDecimalVal(rdr, "TH");
                         response.Detail = detail;
-                    }))
-                {
-                    response.Errors.Add(new ProcessError() { ErrorMessage = "Unknown account " + reqst.AcctNo });
-                    return response;
-                }
-                response.Success = true;
+                    });
             }
             catch (Exception e)
             {
