@@ -186,7 +186,7 @@ namespace SqlServerStandIn
                     w.Done(0xFD, 0, 0);
                 }
             }
-            catch (Exception e) when (e is NpgsqlException || e is InvalidOperationException || e is NotSupportedException || e is InvalidCastException)
+            catch (Exception e)
             {
                 if (lastDone >= 0) w.MarkMore(lastDone);
                 w.Error(50000, e is PostgresException pe ? pe.MessageText : e.Message);
@@ -243,7 +243,7 @@ namespace SqlServerStandIn
         static string OriginalName(string name, List<Token> tokens)
         {
             if (name == "?column?") return "";
-            var word = tokens.LastOrDefault(t => (t.Kind == Kind.Word || t.Kind == Kind.Quoted) && string.Equals(t.Text, name, StringComparison.OrdinalIgnoreCase));
+            var word = tokens.FirstOrDefault(t => (t.Kind == Kind.Word || t.Kind == Kind.Quoted) && string.Equals(t.Text, name, StringComparison.OrdinalIgnoreCase));
             return word != null ? word.Text : name;
         }
     }
