@@ -12,7 +12,6 @@ namespace SqlServerStandIn
         public string Text;
         public Token(Kind kind, string text) { Kind = kind; Text = text; }
         public bool Is(string word) => (Kind == Kind.Word || Kind == Kind.Punct) && string.Equals(Text, word, StringComparison.OrdinalIgnoreCase);
-        public override string ToString() => Text;
     }
 
     /// <summary>One statement of a batch: a declare, or a statement for PostgreSQL.</summary>
