@@ -61,6 +61,9 @@ delete from accounting.meter_value_rollup; delete from accounting.asset_configur
             Slip(Current, 5, new DateTime(2025, 3, 5, 10, 0, 0), 2, 100000, 0);
             Slip(Current, 6, new DateTime(2025, 3, 10, 11, 0, 0), 2, 880000, 0);
             ECash(Current, 11, new DateTime(2025, 3, 3, 8, 0, 0), 20000);
+            // Archived copies from the earliest live payout on are counted live already.
+            ECash(Current, 10, new DateTime(2025, 3, 15, 8, 0, 0), 5000);
+            ECash(Current, 11, new DateTime(2025, 3, 15, 12, 0, 0), 90000);
             Rollup(Current, new DateTime(2025, 3, 5), 200000);
             Slip(Previous, 7, new DateTime(2025, 3, 2, 10, 0, 0), 2, 30000, 0);
             Rollup(Previous, new DateTime(2025, 3, 2), 30000);

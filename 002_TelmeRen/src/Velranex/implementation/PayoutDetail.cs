@@ -134,7 +134,7 @@ namespace TelmeRen.Velranex.implementation
             bool getDate = true;
             // The connection timeout is 120 seconds. Each command's own timeout is set separately
             // from config.SQLCommandTimeout.
-            using (SqlConnection dbConn = new SqlConnection(config.UseWindowsAuthentication ? @"Integrated Security=SSPI" : @"user id=" + config.SDSUser + ";password=" + config.SDSPassword + ";server=" + config.SDSServer + ";Trusted_Connection=false;database=" + config.SDSDB + ";connection timeout=120")) // connection timeout 2 Minutes
+            using (SqlConnection dbConn = new SqlConnection(config.UseWindowsAuthentication ? @"Integrated Security=SSPI;server=" + config.SDSServer + ";database=" + config.SDSDB + ";connection timeout=120" : @"user id=" + config.SDSUser + ";password=" + config.SDSPassword + ";server=" + config.SDSServer + ";Trusted_Connection=false;database=" + config.SDSDB + ";connection timeout=120")) // connection timeout 2 Minutes
             {
                 dbConn.Open();
 
@@ -191,8 +191,9 @@ namespace TelmeRen.Velranex.implementation
                                 Description = dbHelper.getDBStringVal(rdr, "Description")
                             });
 
-                            // Only the first row read from the ECash result is kept. It becomes
-                            // the cutoff for archive ECash rows.
+                            // Only the first row read is kept. Because the ECash query orders by
+                            // hitDate, this is the earliest live payout. It becomes the cutoff for
+                            // archive ECash rows.
                             if (getDate)
                             {
                                 prodECashHitDateTime = (DateTime)dbHelper.getDBDateVal(rdr, "hitDate");
@@ -245,7 +246,7 @@ namespace TelmeRen.Velranex.implementation
             // database explicitly, so both archives can be reached over one connection.
             string initDB = config.SDSCurrentReportingDB != null && config.SDSCurrentReportingDB != "" ? config.SDSCurrentReportingDB : config.SDSPreviousReportingDB;
 
-            using (SqlConnection dbConn = new SqlConnection(config.UseWindowsAuthentication ? @"Integrated Security=SSPI" : @"user id=" + config.SDSReportingUser + ";password=" + config.SDSReportingPassword + ";server=" + config.SDSReportingServer + ";Trusted_Connection=false;database=" + initDB + ";connection timeout=120")) // connection timeout 2 Minutes
+            using (SqlConnection dbConn = new SqlConnection(config.UseWindowsAuthentication ? @"Integrated Security=SSPI;server=" + config.SDSReportingServer + ";database=" + initDB + ";connection timeout=120" : @"user id=" + config.SDSReportingUser + ";password=" + config.SDSReportingPassword + ";server=" + config.SDSReportingServer + ";Trusted_Connection=false;database=" + initDB + ";connection timeout=120")) // connection timeout 2 Minutes
             {
                 dbConn.Open();
 
@@ -440,7 +441,7 @@ where
   atrn_trans_type_id = @mysteryTranType and
   atrn_created_ts >= dateadd(hour, -2, '" + startString + "') and atrn_created_ts <= dateadd(hour, -2, '" + endString + @"')
 )
-";
+order by hitDate";
         }
         private string ECashQueryReportingString(string startString, string endString)
         {
@@ -489,7 +490,7 @@ from " + db + @".ecash.account_trans jackpots (nolock)
 where
   atrn_trans_type_id = @celebrationTranType and
   atrn_created_ts >= dateadd(hour, -2, '" + startString + "') and atrn_created_ts <= dateadd(hour, -2, '" + endString + @"') and
-  atrn_created_ts < @prodHitDateTime
+  atrn_created_ts < dateadd(hour, -2, @prodHitDateTime)
 )
 union
 (
@@ -510,7 +511,7 @@ from " + db + @".ecash.account_trans jackpots (nolock)
 where
   atrn_trans_type_id = @mysteryTranType and
   atrn_created_ts >= dateadd(hour, -2, '" + startString + "') and atrn_created_ts <= dateadd(hour, -2, '" + endString + @"') and
-  atrn_created_ts < @prodHitDateTime
+  atrn_created_ts < dateadd(hour, -2, @prodHitDateTime)
 )
 ";
         }

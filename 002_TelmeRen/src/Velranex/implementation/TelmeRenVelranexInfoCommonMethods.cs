@@ -62,7 +62,7 @@ where p.casino_code = @casinoCode" + where;
 
         private static string CMPConnectionString
         {
-            get { return config.UseWindowsAuthentication ? @"Integrated Security=SSPI" : @"user id=" + config.CMPUser + ";password=" + config.CMPPassword + ";server=" + config.CMPServer + ";Trusted_Connection=false;database=" + config.CMPDB + ";connection timeout=120"; }
+            get { return config.UseWindowsAuthentication ? @"Integrated Security=SSPI;server=" + config.CMPServer + ";database=" + config.CMPDB + ";connection timeout=120" : @"user id=" + config.CMPUser + ";password=" + config.CMPPassword + ";server=" + config.CMPServer + ";Trusted_Connection=false;database=" + config.CMPDB + ";connection timeout=120"; }
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Data.SqlClient;
 using TelmeRen.Velranex.contract;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using TelmeRen.DBHelper;
 
 namespace TelmeRen.Velranex.implementation
@@ -16,7 +17,7 @@ namespace TelmeRen.Velranex.implementation
 		public MachineMeterMovements(DateTime start, DateTime end)
 		{
 			OutMovement = 0;
-			using (SqlConnection conn = new SqlConnection(config.UseWindowsAuthentication ? "Integrated Security=SSPI" : "user id=" + config.SDSReportingUser + ";password=" + config.SDSReportingPassword + ";server=" + config.SDSReportingServer + ";Trusted_Connection=false;database=" + config.SDSCurrentReportingDB + ";connection timeout=120"))
+			using (SqlConnection conn = new SqlConnection(config.UseWindowsAuthentication ? "Integrated Security=SSPI;server=" + config.SDSReportingServer + ";database=" + config.SDSCurrentReportingDB + ";connection timeout=120" : "user id=" + config.SDSReportingUser + ";password=" + config.SDSReportingPassword + ";server=" + config.SDSReportingServer + ";Trusted_Connection=false;database=" + config.SDSCurrentReportingDB + ";connection timeout=120"))
 			{
 				conn.Open();
 				using (SqlCommand cmd = new SqlCommand(MeterMovementQueryString(), conn))
@@ -306,6 +307,9 @@ where HR_DATE_TIME >= @start and HR_DATE_TIME <= @end";
 			}
 		}
 
+		// One reader at a time: the check below clears the flag, so it cannot keep a second
+		// reader from populating the shared slot.
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		private void InitValues()
 		{
 			// With CacheValidity zero or more this holds whenever resolvedAt lies in the past, so
@@ -561,6 +565,7 @@ where HR_DATE_TIME >= @start and HR_DATE_TIME <= @end";
 			}
 		}
 
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		private void InitValues()
 		{
 			if (resolvedAt < DateTime.Now.AddMinutes(config.CacheValidity))
@@ -830,20 +835,23 @@ where HR_DATE_TIME >= @start and HR_DATE_TIME <= @end";
 			// Another read is already populating: poll every 100 ms for up to 5 seconds and, if it
 			// finishes, return its values instead of querying again; otherwise fail and let the
 			// caller retry.
-			if (initInProgress)
+			lock (this)
 			{
-				DateTime tmOut = DateTime.Now;
-				while (tmOut > DateTime.Now.AddSeconds(-5))
+				if (initInProgress)
 				{
-					System.Threading.Thread.Sleep(100);
-					if (!initInProgress)
+					DateTime tmOut = DateTime.Now;
+					while (tmOut > DateTime.Now.AddSeconds(-5))
 					{
-						return;
+						System.Threading.Thread.Sleep(100);
+						if (!initInProgress)
+						{
+							return;
+						}
 					}
+					throw new Exception("Initialization in progress. Please try again");
 				}
-				throw new Exception("Initialization in progress. Please try again");
+				initInProgress = true;
 			}
-			initInProgress = true;
 			try
 			{
 				Populate();
